@@ -391,6 +391,7 @@ namespace LockScreen
             if (Top == 0-SystemParameters.PrimaryScreenHeight)
             {
                 CloseMC = true;
+                sbar.CloseSB();
                 Close();
             }
         }
@@ -557,6 +558,9 @@ namespace LockScreen
             daDrop.Completed += da_Completed;
             BeginAnimation(MainWindow.TopProperty, daDrop);
             daDrop.Duration = new Duration(TimeSpan.FromMilliseconds(400));
+
+            sbar = new SideBar(this, UsePattern);
+            sbar.Show();
         }
     }
 }

@@ -482,21 +482,25 @@ namespace LockScreen
         {
             string toWrite = ImgInterval.Text;
             string Num = ImgInterval.Text;
-            toWrite.Replace("0", "");
-            toWrite.Replace("1", "");
-            toWrite.Replace("2", "");
-            toWrite.Replace("3", "");
-            toWrite.Replace("4", "");
-            toWrite.Replace("5", "");
-            toWrite.Replace("6", "");
-            toWrite.Replace("7", "");
-            toWrite.Replace("8", "");
-            toWrite.Replace("9", "");
+            toWrite = toWrite.Replace("0", "");
+            toWrite = toWrite.Replace("1", "");
+            toWrite = toWrite.Replace("2", "");
+            toWrite = toWrite.Replace("3", "");
+            toWrite = toWrite.Replace("4", "");
+            toWrite = toWrite.Replace("5", "");
+            toWrite = toWrite.Replace("6", "");
+            toWrite = toWrite.Replace("7", "");
+            toWrite = toWrite.Replace("8", "");
+            toWrite = toWrite.Replace("9", "");
 
             for (int i = 0; i < toWrite.Length; i++)
             {
-                Num.Replace(toWrite.Substring(i, 1), "");
-                toWrite.Replace(toWrite.Substring(i, 1), "");
+                Num = Num.Replace(toWrite.Substring(i, 1), "");
+            }
+            if (Num != ImgInterval.Text)
+            {
+                ImgInterval.Text = Num;
+                ImgInterval.CaretIndex = Num.Length;
             }
         }
         private void LockScreenSettingsTab_MouseUp(object sender, MouseButtonEventArgs e)
