@@ -153,7 +153,16 @@ namespace BuildingWindows8DPLockScreen
                 xmldoc.XmlResolver = null;
 
                 //Load the xml file into the XML document object
-                xmldoc.Load(streamReader);
+                try
+                {
+                    xmldoc.Load(streamReader);
+                }
+                finally
+                {
+                    // The document holds the whole file now, so the file is released here, also
+                    // when it does not parse or an element below is missing.
+                    streamReader.Dispose();
+                }
                 XmlNodeList nodeList2 = xmldoc.SelectNodes("/Settings");
                 foreach (XmlNode node2 in nodeList2)
                 {
@@ -162,10 +171,18 @@ namespace BuildingWindows8DPLockScreen
                     {
                         Icon1.Width = 0;
                     }
+                    else
+                    {
+                        Icon1.Width = 24;
+                    }
 
                     if (node2["BatteryInfo"].InnerText == "false")
                     {
                         Icon2.Width = 0;
+                    }
+                    else
+                    {
+                        Icon2.Width = 24;
                     }
 
                     TimeLabel2.FontFamily = new System.Windows.Media.FontFamily(node2["Font"].InnerText);
@@ -206,15 +223,17 @@ namespace BuildingWindows8DPLockScreen
                     TimeLabel2.Foreground = scb;
                     DateLabel2.Foreground = scb;
 
-                    // Only "true" sets LD; any other value leaves it at its current value.
+                    // Only "true" sets LD; any other value clears it, so a reload also undoes an
+                    // unsaved change.
                     if (node2["LongDate"].InnerText == "true")
                     {
                         LD = true;
                     }
+                    else
+                    {
+                        LD = false;
+                    }
                 }
-
-                streamReader.Dispose();
-                streamReader.Close();
             }
             catch (Exception ex)
             {

@@ -36,9 +36,7 @@ namespace BuildingWindows8DPLockScreen
 
          private void Window_Loaded(object sender, RoutedEventArgs e)
          {
-             // The saved values are applied first, then the font list is filled.
-             LoadSettings();
-
+             // The font list is filled first, so the saved font can be selected in it.
              InstalledFontCollection installedFontCollection = new InstalledFontCollection();
 
              // Изучите массив свойств Families.
@@ -46,6 +44,8 @@ namespace BuildingWindows8DPLockScreen
              {
                  comboBox2.Items.Add(installedFontCollection.Families[i].Name);
              }
+
+             LoadSettings();
          }
 
          void LoadSettings()
@@ -63,7 +63,16 @@ namespace BuildingWindows8DPLockScreen
                  xmldoc.XmlResolver = null;
 
                  //Load the xml file into the XML document object
-                 xmldoc.Load(streamReader);
+                 try
+                 {
+                     xmldoc.Load(streamReader);
+                 }
+                 finally
+                 {
+                     // The document holds the whole file now, so the file is released here, also
+                     // when it does not parse or an element below is missing.
+                     streamReader.Dispose();
+                 }
                  XmlNodeList nodeList2 = xmldoc.SelectNodes("/Settings");
                  foreach (XmlNode node2 in nodeList2)
                  {
@@ -110,9 +119,6 @@ namespace BuildingWindows8DPLockScreen
                      }
 
                  }
-
-                 streamReader.Dispose();
-                 streamReader.Close();
              }
              catch (Exception ex)
              {
@@ -135,7 +141,9 @@ namespace BuildingWindows8DPLockScreen
 
          private void rectangle2_MouseMove(object sender, MouseEventArgs e)
          {
-             if (isMouseDown == true)
+             // A release outside the window sends no mouse-up, so a move with no button held
+             // ends the drag.
+             if (isMouseDown == true && (e.LeftButton == MouseButtonState.Pressed || e.RightButton == MouseButtonState.Pressed))
              {
                  // The white bar lies over the grey one at the same Canvas.Left, so the X position
                  // relative to either bar is the same distance from the left edge.
@@ -177,9 +185,9 @@ namespace BuildingWindows8DPLockScreen
 
          private void label8_MouseWheel(object sender, MouseWheelEventArgs e)
          {
-             // Size 1 is the floor: at that size the handler returns before any change, so the
+             // Size 1 is the floor: at that size a wheel-down returns before any change, so the
              // date size never reaches 0.
-             if (lss.DateLabel2.FontSize - 1 == 0)
+             if (lss.DateLabel2.FontSize - 1 == 0 && e.Delta <= 0)
              {
                  return;
              }
@@ -199,7 +207,7 @@ namespace BuildingWindows8DPLockScreen
          private void label9_MouseWheel(object sender, MouseWheelEventArgs e)
          {
              // Same size-1 floor as the date handler, applied to the time label.
-             if (lss.TimeLabel2.FontSize - 1 == 0)
+             if (lss.TimeLabel2.FontSize - 1 == 0 && e.Delta <= 0)
              {
                  return;
              }
@@ -275,10 +283,13 @@ namespace BuildingWindows8DPLockScreen
              try
              {
                  SaveSettings();
-                 // If saving throws, the exception is swallowed and no message is shown.
+                 // If saving throws, its message is shown instead.
                  MessageBox.Show("Settings Saved");
              }
-             catch { }
+             catch (Exception ex)
+             {
+                 MessageBox.Show(ex.Message);
+             }
 
              
          }

@@ -132,7 +132,16 @@ namespace BuildingWindows8DemoLockScreen
                 XDoc.XmlResolver = null;
 
                 
-                XDoc.Load(SR);
+                try
+                {
+                    XDoc.Load(SR);
+                }
+                finally
+                {
+                    // The document holds the whole file now, so the file is released here, also
+                    // when it does not parse or an element below is missing.
+                    SR.Dispose();
+                }
   
                 // Only the root Settings element matches, so this loop runs at most once.
                 XmlNodeList XNlist = XDoc.SelectNodes("/Settings");
@@ -201,8 +210,6 @@ namespace BuildingWindows8DemoLockScreen
                     WeekDayLabel2.Foreground = solid;
                     
                 }
-                SR.Close();
-                SR.Dispose();
             }
             catch (Exception ex)
             {

@@ -27,14 +27,14 @@ namespace BuildingWindows8DemoLockScreen
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            LoadSettings();
-
             InstalledFontCollection ifc = new InstalledFontCollection();
 
             for (int i = 0; i < ifc.Families.Length; i++)
             {
                 comboBox2.Items.Add(ifc.Families[i].Name);
             }
+
+            LoadSettings();
         }
 
         private void LoadSettings()
@@ -46,7 +46,16 @@ namespace BuildingWindows8DemoLockScreen
                 XDoc.XmlResolver = null;
 
 
-                XDoc.Load(SR);
+                try
+                {
+                    XDoc.Load(SR);
+                }
+                finally
+                {
+                    // The document holds the whole file now, so the file is released here, also
+                    // when it does not parse or an element below is missing.
+                    SR.Dispose();
+                }
 
                 XmlNodeList XNlist = XDoc.SelectNodes("/Settings");
 
@@ -80,7 +89,7 @@ namespace BuildingWindows8DemoLockScreen
                     }
 
                     // This only selects a font if it is already in the list; the font families are
-                    // added after LoadSettings runs in Window_Loaded.
+                    // added before LoadSettings runs in Window_Loaded.
                     comboBox2.SelectedItem = node["Font"].InnerText;
 
 
@@ -93,8 +102,6 @@ namespace BuildingWindows8DemoLockScreen
                     rectangle1.Fill = solid;
 
                 }
-                SR.Close();
-                SR.Dispose();
             }
             catch (Exception)
             {
@@ -124,7 +131,9 @@ namespace BuildingWindows8DemoLockScreen
         private void rectangle2_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
         {
 
-            if (isMouseDown)
+            // A release outside the window sends no mouse-up, so a move with no button held
+            // ends the drag.
+            if (isMouseDown && (e.LeftButton == MouseButtonState.Pressed || e.RightButton == MouseButtonState.Pressed))
             {
                 if (sender == rectangle2)
                 {
@@ -183,7 +192,7 @@ namespace BuildingWindows8DemoLockScreen
 
             // Stops shrinking at size 1, so a wheel-down there does nothing; at any size the
             // wheel-down branch is taken first, so a zero delta shrinks the text.
-            if (lss.WeekDayLabel2.FontSize - 1 == 0)
+            if (lss.WeekDayLabel2.FontSize - 1 == 0 && e.Delta <= 0)
             {
                 
             }
@@ -200,7 +209,7 @@ namespace BuildingWindows8DemoLockScreen
         private void label8_MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
 
-            if (lss.DateLabel2.FontSize - 1 == 0)
+            if (lss.DateLabel2.FontSize - 1 == 0 && e.Delta <= 0)
             {
                 
             }
@@ -217,7 +226,7 @@ namespace BuildingWindows8DemoLockScreen
         private void label9_MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
 
-            if (lss.TimeLabel2.FontSize - 1 == 0)
+            if (lss.TimeLabel2.FontSize - 1 == 0 && e.Delta <= 0)
             {
                 
             }
@@ -294,7 +303,15 @@ namespace BuildingWindows8DemoLockScreen
 
         private void button1_Click(object sender, RoutedEventArgs e)
         {
-            SaveSettings();
+            // A settings file that cannot be written is reported instead of ending the program.
+            try
+            {
+                SaveSettings();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         private void checkBox1_Checked(object sender, RoutedEventArgs e)

@@ -26,6 +26,7 @@ namespace LockScreen
                     {
                         Settings set = new Settings(null, null);
                         set.Show();
+                        return;
                     }
                     // Windows screensaver switches: /s shows the clock, /c opens settings, /p asks
                     // for a preview.
@@ -35,8 +36,8 @@ namespace LockScreen
                         w.Show();
                     }
                     // StartsWith because the configure switch can carry a suffix such as
-                    // "/c:1234".
-                    if (s[1].StartsWith("/c"))
+                    // "/c:1234", and in either case like the other switches.
+                    if (s[1].ToLower().StartsWith("/c"))
                     {
                         Settings set = new Settings(null, null);
                         set.ShowDialog();

@@ -111,15 +111,23 @@ namespace LockScreen
 
                 if (RPL == false)
                 {
-                    if (currentImage == PicturesList.Length - 1)
+                    // The index moves on before the load, so a picture that fails to load leaves
+                    // the previous one showing and the next tick goes on to the one after it.
+                    try
                     {
-                        NewImage.Source = new BitmapImage(new Uri(PicturesList[0]));
-                        currentImage = 0;
+                        if (currentImage == PicturesList.Length - 1)
+                        {
+                            currentImage = 0;
+                            NewImage.Source = new BitmapImage(new Uri(PicturesList[0]));
+                        }
+                        else
+                        {
+                            currentImage++;
+                            NewImage.Source = new BitmapImage(new Uri(PicturesList[currentImage]));
+                        }
                     }
-                    else
+                    catch
                     {
-                        NewImage.Source = new BitmapImage(new Uri(PicturesList[currentImage + 1]));
-                        currentImage++;
                     }
                 }
                 else
@@ -173,7 +181,16 @@ namespace LockScreen
             XmlDocument xd = new XmlDocument();
             // No resolver, so external entities and DTDs in the settings file are not fetched.
             xd.XmlResolver = null;
-            xd.Load(sr);
+            try
+            {
+                xd.Load(sr);
+            }
+            finally
+            {
+                // The document holds the whole file now, so the file is released here, also
+                // when it does not parse or an element below is missing.
+                sr.Dispose();
+            }
             XmlNodeList nl = xd.SelectNodes("/Settings");
             foreach (XmlNode n1 in nl)
             {
@@ -198,9 +215,10 @@ namespace LockScreen
                     try
                     {
                         // The first tick runs by hand so a picture appears at once rather than
-                        // after the first interval.
-                        ChangeImage_Tick(null, null);
+                        // after the first interval. The handler is added first, so a failing
+                        // first tick still leaves the slide show running.
                         ChangeImage.Tick += new EventHandler(ChangeImage_Tick);
+                        ChangeImage_Tick(null, null);
                     }
                     catch
                     { }
@@ -216,8 +234,8 @@ namespace LockScreen
                         ChangeImage.Interval = Convert.ToInt16(n1["ImageChangeSpeed"].InnerText) * 1000;
                         try
                         {
-                            ChangeImage_Tick(null, null);
                             ChangeImage.Tick += new EventHandler(ChangeImage_Tick);
+                            ChangeImage_Tick(null, null);
                         }
                         catch
                         { }
@@ -334,8 +352,6 @@ namespace LockScreen
                 }
                 #endregion
             }
-            sr.Dispose();
-            sr.Close();
         }
         
         #region Key Event
@@ -390,6 +406,9 @@ namespace LockScreen
         {
             if (Top == 0-SystemParameters.PrimaryScreenHeight)
             {
+                System.Windows.Forms.Timer tmrClose = (System.Windows.Forms.Timer)sender;
+                tmrClose.Stop();
+                tmrClose.Dispose();
                 CloseMC = true;
                 sbar.CloseSB();
                 Close();

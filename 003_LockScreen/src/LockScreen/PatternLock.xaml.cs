@@ -90,15 +90,22 @@ namespace LockScreen
             StreamReader sr = new StreamReader(System.Windows.Forms.Application.StartupPath + "\\MetroClock\\Settings.xml");
             XmlDocument xd = new XmlDocument();
             xd.XmlResolver = null;
-            xd.Load(sr);
+            try
+            {
+                xd.Load(sr);
+            }
+            finally
+            {
+                // The document holds the whole file now, so the file is released here, also
+                // when it does not parse or an element below is missing.
+                sr.Dispose();
+            }
             XmlNodeList nl = xd.SelectNodes("/Settings");
             // When there are several Settings nodes, the last one's Pattern wins.
             foreach (XmlNode n1 in nl)
             {
                 CurrentSetPattern = n1["Pattern"].InnerText;
             }
-            sr.Dispose();
-            sr.Close();
             // The comparison is exact and case-sensitive against the stored string, so it must
             // also be 16 lowercase t/f characters.
             if (CurrentSetPattern == Pattern)

@@ -82,7 +82,16 @@ namespace LockScreen
 
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
-            doc.Load(objS);
+            try
+            {
+                doc.Load(objS);
+            }
+            finally
+            {
+                // The document holds the whole file now, so the file is released here, also
+                // when it does not parse or an element below is missing.
+                objS.Dispose();
+            }
             // The file holds a single Settings root. Each setting is read as a child element of
             // that root, and a missing child fails on the InnerText access.
             XmlNodeList xNodeList = doc.SelectNodes("/Settings");
@@ -127,8 +136,6 @@ namespace LockScreen
                 }
                 catch { }
             }
-            objS.Close();
-            objS.Dispose();
             checkBox1.Visibility = System.Windows.Visibility.Hidden;
         }
 
@@ -463,7 +470,18 @@ namespace LockScreen
 
         private void SaveB_Click(object sender, RoutedEventArgs e)
         {
-            SaveSettings();
+            try
+            {
+                SaveSettings();
+            }
+            catch (Exception ex)
+            {
+                // A settings file that cannot be written is reported, and the changes stay
+                // unsaved.
+                MetroMessageBox err = new MetroMessageBox("Settings not saved", ex.Message, null, false);
+                err.ShowDialog();
+                return;
+            }
             // Clearing the flag keeps Close from asking again for settings just written.
             askforsave = false;
             if (showMessage)

@@ -60,8 +60,8 @@ namespace LockScreen
         }
         private void Window_MouseEnter(object sender, MouseEventArgs e)
         {
-            // The open position is measured from the primary screen's width, not from WinWidth.
-            DoubleAnimation ShowBar = new DoubleAnimation(SystemParameters.PrimaryScreenWidth - 74, new Duration(TimeSpan.FromMilliseconds(100)));
+            // Opens at the right edge of the combined desktop, where the 4-pixel strip sits.
+            DoubleAnimation ShowBar = new DoubleAnimation(WinWidth - 74, new Duration(TimeSpan.FromMilliseconds(100)));
             ShowBar.DecelerationRatio = 0.75;
             ThicknessAnimation ShowButton = new ThicknessAnimation(new Thickness(0, 20, 0, 0), new Duration(TimeSpan.FromMilliseconds(200)));
             ShowButton.DecelerationRatio = 0.75;

@@ -105,7 +105,16 @@ namespace MetroClock
             XmlDocument doc = new XmlDocument();
             // Stops the document from resolving external DTDs or entities.
             doc.XmlResolver = null;
-            doc.Load(sr);
+            try
+            {
+                doc.Load(sr);
+            }
+            finally
+            {
+                // The document holds the whole file now, so the file is released here, also
+                // when it does not parse or an element below is missing.
+                sr.Dispose();
+            }
             XmlNodeList nodelist = doc.SelectNodes("/Settings");
             foreach (XmlNode node in nodelist)
             {
@@ -117,8 +126,6 @@ namespace MetroClock
                 UsePattern = node["UsePattern"].InnerText.ToLower();
                 Pattern = node["Pattern"].InnerText;
             }
-            sr.Close();
-            sr.Dispose();
         }
         private void SaveSettings()
         {
@@ -170,7 +177,15 @@ namespace MetroClock
 
         private void button1_Click(object sender, RoutedEventArgs e)
         {
-            Sett.SaveSettings();
+            try
+            {
+                Sett.SaveSettings();
+            }
+            catch (Exception ex)
+            {
+                MetroMessageBox err = new MetroMessageBox("Settings not saved", ex.Message, null, false);
+                err.ShowDialog();
+            }
             Close();
         }
     }
