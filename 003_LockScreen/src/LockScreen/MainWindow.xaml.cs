@@ -29,12 +29,12 @@ namespace LockScreen
         bool RPL = false;
         System.Windows.Forms.Timer ChangeImage = new System.Windows.Forms.Timer();
         string videoBKG;
-        bool vbkg = false;
+        bool stillBackground = false;
         bool UsePattern = false;
         public bool CloseMC = false;
         MetroClock.LS.LockScreen uc;
-        DoubleAnimation CIda;
-        DoubleAnimation CI2da;
+        DoubleAnimation fadeIn;
+        DoubleAnimation fadeOut;
         bool IsMouseDown = false;
         Point LastCursorPosition;
         DoubleAnimation daDrop;
@@ -52,10 +52,10 @@ namespace LockScreen
 
             // Fade-in and fade-out used together by ChangeImage_Tick to cross-fade between two
             // stacked images over 1.5 s.
-            CIda = new DoubleAnimation(1, new Duration(TimeSpan.FromMilliseconds(1500)));
-            CIda.Completed += CIda_Completed;
-            CI2da = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(1500)));
-            CI2da.Completed += CI2da_Completed;
+            fadeIn = new DoubleAnimation(1, new Duration(TimeSpan.FromMilliseconds(1500)));
+            fadeIn.Completed += fadeIn_Completed;
+            fadeOut = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(1500)));
+            fadeOut.Completed += fadeOut_Completed;
 
             // Width is the sum of all screen widths and height is the tallest screen. For example,
             // 1920x1080 plus 1280x1024 gives a 3200x1080 window.
@@ -67,11 +67,11 @@ namespace LockScreen
             {
                 System.Drawing.Rectangle f = s.Bounds;
 
-                totalSWidth = totalSWidth + Convert.ToDouble(f.Width);
+                totalSWidth = totalSWidth + f.Width;
 
-                if (maxH <= Convert.ToDouble(f.Height))
+                if (maxH <= f.Height)
                 {
-                    maxH = Convert.ToDouble(f.Height);
+                    maxH = f.Height;
                 }
             }
             // Runs before the size is set, so the background and the plug-in face are in place
@@ -93,7 +93,7 @@ namespace LockScreen
         /// Removing the animation lets OldImage fall back to its local Opacity of 1, set in
         /// ChangeImage_Tick.
         /// </summary>
-        void CI2da_Completed(object sender, EventArgs e)
+        void fadeOut_Completed(object sender, EventArgs e)
         {
             OldImage.BeginAnimation(OpacityProperty, null);
         }
@@ -146,8 +146,8 @@ namespace LockScreen
                         }
                     }
                 }
-                OldImage.BeginAnimation(OpacityProperty, CI2da);
-                NewImage.BeginAnimation(OpacityProperty, CIda);
+                OldImage.BeginAnimation(OpacityProperty, fadeOut);
+                NewImage.BeginAnimation(OpacityProperty, fadeIn);
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace LockScreen
         /// the animation then drops NewImage back to its local Opacity of 0 without a visible
         /// change.
         /// </summary>
-        void CIda_Completed(object sender, EventArgs e)
+        void fadeIn_Completed(object sender, EventArgs e)
         {
             OldImage.Source = NewImage.Source;
             NewImage.BeginAnimation(OpacityProperty, null);
@@ -262,7 +262,7 @@ namespace LockScreen
                             {
                                 // Marks still-picture mode so that VideoBackground_Unloaded does
                                 // not restart playback.
-                                vbkg = true;
+                                stillBackground = true;
                                 try
                                 {
                                     VideoBackground.UnloadedBehavior = MediaState.Stop;
@@ -380,7 +380,7 @@ namespace LockScreen
             {
                 #region DropDown Like Animation
                 daDrop = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(400)));
-                daDrop.Completed += da_Completed;
+                daDrop.Completed += daDrop_Completed;
                 BeginAnimation(MainWindow.TopProperty, daDrop);
                 #endregion
                 CloseMC = false;
@@ -494,7 +494,7 @@ namespace LockScreen
         /// After the drop ends, a short bounce follows: up by 3% of the primary screen height and
         /// back.
         /// </summary>
-        void da_Completed(object sender, EventArgs e)
+        void daDrop_Completed(object sender, EventArgs e)
         {
             this.BeginAnimation(MainWindow.TopProperty, daBounce);
         }
@@ -502,7 +502,7 @@ namespace LockScreen
         /// <summary>
         /// Clears the bounce so Top is free for dragging again.
         /// </summary>
-        void da_Completed1(object sender, EventArgs e)
+        void daBounce_Completed(object sender, EventArgs e)
         {
             this.BeginAnimation(TopProperty, null);
         }
@@ -513,7 +513,7 @@ namespace LockScreen
         /// </summary>
         private void VideoBackground_Unloaded(object sender, RoutedEventArgs e)
         {
-            if (vbkg == true)
+            if (stillBackground == true)
             {
                 return;
             }
@@ -569,12 +569,12 @@ namespace LockScreen
             daBounce = new DoubleAnimation(0 - (SystemParameters.PrimaryScreenHeight / 100) * 3, new Duration(TimeSpan.FromMilliseconds(250)));
             daBounce.AutoReverse = true;
             daBounce.DecelerationRatio = 1;
-            daBounce.Completed += da_Completed1;
+            daBounce.Completed += daBounce_Completed;
             // The first drop-in takes 600 ms and later drops use 400 ms. AccelerationRatio 1 makes
             // it speed up like a fall.
             daDrop = new DoubleAnimation(0, new Duration(TimeSpan.FromMilliseconds(600)));
             daDrop.AccelerationRatio = 1;
-            daDrop.Completed += da_Completed;
+            daDrop.Completed += daDrop_Completed;
             BeginAnimation(MainWindow.TopProperty, daDrop);
             daDrop.Duration = new Duration(TimeSpan.FromMilliseconds(400));
 

@@ -16,19 +16,19 @@ namespace LockScreen
     /// </summary>
     public partial class PatternLock : Window
     {
-        bool sbar = false;
-        MainWindow win1 = null;
+        bool openSettings = false;
+        MainWindow mainWindow = null;
         SideBar sidebar = null;
         string appFilesPath = System.Windows.Forms.Application.StartupPath + "\\MetroClock\\PatternLock";
         /// <summary>
-        /// sb chooses what a correct pattern does: true opens Settings, and false marks the main
-        /// window for closing.
+        /// openSettings chooses what a correct pattern does: true opens Settings, and false marks
+        /// the main window for closing.
         /// </summary>
-        public PatternLock(MainWindow w1, bool sb)
+        public PatternLock(MainWindow mw, bool openSettings)
         {
             InitializeComponent();
-            sbar = sb;
-            win1 = w1;
+            this.openSettings = openSettings;
+            mainWindow = mw;
             // The window is 20 px wider and 40 px taller than the 350x300 panel. The position is
             // centred on the primary screen using 350x320.
             this.Width = 350+20;
@@ -110,17 +110,17 @@ namespace LockScreen
             // also be 16 lowercase t/f characters.
             if (CurrentSetPattern == Pattern)
             {
-                if (sbar == true)
+                if (openSettings == true)
                 {
                     this.Close();
-                    Settings set = new Settings(win1, sidebar);
+                    Settings set = new Settings(mainWindow, sidebar);
                     set.ShowDialog();
                 }
                 else
                 {
-                    if (sbar == false)
+                    if (openSettings == false)
                     {
-                        win1.CloseMC = true;
+                        mainWindow.CloseMC = true;
                         this.Close();
                     }
                 }
@@ -138,12 +138,12 @@ namespace LockScreen
             Confirm.Source = new BitmapImage(new Uri(appFilesPath + "\\CP3.png"));
         }
 
-        private void image17_MouseUp(object sender, MouseButtonEventArgs e)
+        private void Back_MouseUp(object sender, MouseButtonEventArgs e)
         {
             // Back cancels the unlock. With CloseMC left false, CloseMetroClock skips the slide-up
             // close and Window_Closing keeps the lock screen open.
-            win1.PattLock = null;
-            win1.CloseMC = false;
+            mainWindow.PattLock = null;
+            mainWindow.CloseMC = false;
             this.Close();
         }
     }

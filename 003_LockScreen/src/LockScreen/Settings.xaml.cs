@@ -40,7 +40,6 @@ namespace LockScreen
 
         #region Message Box
 
-        private string p = "Check Pattern";
         private Point LastCursorPosition;
         private Boolean isMouseDown = false;
 
@@ -305,12 +304,11 @@ namespace LockScreen
             string path = System.Windows.Forms.Application.StartupPath + "\\MetroClock\\LockScreens\\" + LockScreens.SelectedItem.ToString() + "\\LockScreen.dll";
             AssemblyCompanyAttribute objAttr = (AssemblyCompanyAttribute)Attribute.GetCustomAttribute(Assembly.LoadFile(path), typeof(AssemblyCompanyAttribute));
             AuthorLabel.Content = "Author: " + objAttr.Company;
-            FileVersionInfo vinfo = FileVersionInfo.GetVersionInfo(path);
             AssemblyDescriptionAttribute objAttrDec = (AssemblyDescriptionAttribute)Attribute.GetCustomAttribute(Assembly.LoadFile(path), typeof(AssemblyDescriptionAttribute));
             TextBlock tmp = new TextBlock();
             tmp.Text = "Descripton: " + Convert.ToString(objAttrDec.Description);
             tmp.TextWrapping = TextWrapping.Wrap;
-            DescriptonLabel.Content = tmp;
+            DescriptionLabel.Content = tmp;
             PreviewPic.Source = new BitmapImage(new Uri(System.Windows.Forms.Application.StartupPath + "\\MetroClock\\LockScreens\\" + LockScreens.SelectedItem.ToString() + "\\Preview.jpg"));
             // This also runs during LoadSettings, which is why the constructor clears the flag
             // afterwards.
@@ -462,10 +460,10 @@ namespace LockScreen
             String path = System.Windows.Forms.Application.StartupPath + "\\MetroClock\\Settings.xml";
             // The file is rewritten from scratch each time. Any element not added to xmlVals above
             // is dropped from Settings.xml.
-            System.Xml.XmlTextWriter textWritter = new XmlTextWriter(path, null);
-            textWritter.Formatting = Formatting.Indented;
-            xmldoc.Save(textWritter);
-            textWritter.Close();
+            System.Xml.XmlTextWriter textWriter = new XmlTextWriter(path, null);
+            textWriter.Formatting = Formatting.Indented;
+            xmldoc.Save(textWriter);
+            textWriter.Close();
         }
 
         private void SaveB_Click(object sender, RoutedEventArgs e)
@@ -566,7 +564,7 @@ namespace LockScreen
         /// All four stretch radio buttons share this handler. The chosen mode is applied straight
         /// to both images in the main window, so the user sees it before saving.
         /// </summary>
-        private void radioButton3_Checked(object sender, RoutedEventArgs e)
+        private void Stretch_Checked(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -20,7 +20,7 @@ namespace LockScreen
         double WinWidth = 0, WinHeight = 0;
         MainWindow mwin = null;
         bool patt = false;
-        public bool ShowSettingss = true;
+        public bool ShowSettings = true;
         public SideBar(MainWindow mw, bool pattern)
         {
             InitializeComponent();
@@ -30,10 +30,10 @@ namespace LockScreen
             for (int a = 0; a < AllScreens.Length; a++)
             {
                 System.Drawing.Rectangle rect = AllScreens[a].Bounds;
-                WinWidth += Convert.ToDouble(rect.Width);
-                if (WinHeight < Convert.ToDouble(rect.Height))
+                WinWidth += rect.Width;
+                if (WinHeight < rect.Height)
                 {
-                    WinHeight = Convert.ToDouble(rect.Height);
+                    WinHeight = rect.Height;
                 }
             }
             // Centres the 92-pixel button area vertically, e.g. (1080 - 92) / 2 = 494.

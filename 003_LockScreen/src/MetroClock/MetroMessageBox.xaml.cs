@@ -14,8 +14,6 @@ namespace MetroClock
     /// </summary>
     public partial class MetroMessageBox : Window
     {
-        bool ssave = false;
-        LockScreen.PatternLock pattLock = null;
         LockScreen.Settings Sett = null;
         private bool isMouseDown = false;
         private Point LastCursorPosition;
@@ -65,7 +63,7 @@ namespace MetroClock
             {
                 // Must run before SaveSettings, which writes every field back. Without it, the
                 // other settings would be saved as empty strings.
-                LoadAandSaveSettings();
+                LoadSettings();
                 SaveSettings();
             }
             Close();
@@ -99,7 +97,7 @@ namespace MetroClock
             // dragging on.
             isMouseDown = false;
         }
-        private void LoadAandSaveSettings()
+        private void LoadSettings()
         {
             StreamReader sr = new StreamReader(System.Windows.Forms.Application.StartupPath + "\\MetroClock\\Settings.xml");
             XmlDocument doc = new XmlDocument();
