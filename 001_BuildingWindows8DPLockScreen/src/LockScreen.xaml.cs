@@ -17,14 +17,14 @@ using System.Xml;
 namespace BuildingWindows8DPLockScreen
 {
     /// <summary>
-    /// Логика взаимодействия для LockScreen.xaml
+    /// Interaction logic for LockScreen.xaml
     /// </summary>
     public partial class LockScreen : System.Windows.Controls.UserControl
     {
         /// <summary>
         /// When true, the date is shown as "Weekday, Month day"; when false, as "day. Month".
         /// </summary>
-        public bool LD = false;
+        public bool LongDate = false;
         
         public LockScreen()
         {
@@ -42,10 +42,10 @@ namespace BuildingWindows8DPLockScreen
             for (int i = 0; i < screens.Length; ++i)
             {
                 System.Drawing.Rectangle r = screens[i].Bounds;
-                W += Convert.ToDouble(r.Width);
-                if (H <= Convert.ToDouble(r.Height))
+                W += r.Width;
+                if (H <= r.Height)
                 {
-                    H = Convert.ToDouble(r.Height);
+                    H = r.Height;
                 }
             }
 
@@ -223,27 +223,26 @@ namespace BuildingWindows8DPLockScreen
                     TimeLabel2.Foreground = scb;
                     DateLabel2.Foreground = scb;
 
-                    // Only "true" sets LD; any other value clears it, so a reload also undoes an
-                    // unsaved change.
+                    // Only "true" sets LongDate; any other value clears it, so a reload also undoes
+                    // an unsaved change.
                     if (node2["LongDate"].InnerText == "true")
                     {
-                        LD = true;
+                        LongDate = true;
                     }
                     else
                     {
-                        LD = false;
+                        LongDate = false;
                     }
                 }
             }
-            catch (Exception ex)
+            catch
             {
             }
         }
 
         private string LockScreenPath()
         {
-            string path = this.GetType().Assembly.Location.Remove(this.GetType().Assembly.Location.Length - "\\LockScreen.dll".Length, "\\LockScreen.dll".Length);
-            return path;
+            return this.GetType().Assembly.Location.Remove(this.GetType().Assembly.Location.Length - "\\LockScreen.dll".Length, "\\LockScreen.dll".Length);
         }
 
         public void time_Tick(object sender, EventArgs e)
@@ -251,7 +250,7 @@ namespace BuildingWindows8DPLockScreen
             //Get current time
             TimeLabel2.Content = DateTime.Now.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern);
 
-            if (LD == true)
+            if (LongDate == true)
             {
                 string a = CultureInfo.CurrentCulture.DateTimeFormat.DayNames[(int)DateTime.Now.DayOfWeek];
                 string b = CultureInfo.CurrentCulture.DateTimeFormat.MonthNames[DateTime.Now.Month - 1];

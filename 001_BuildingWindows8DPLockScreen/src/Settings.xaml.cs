@@ -21,7 +21,7 @@ namespace BuildingWindows8DPLockScreen
          /// Lock screen whose time and date labels and icons this dialog edits live, before
          /// anything is saved.
          /// </summary>
-         LockScreen lss = null;
+         LockScreen lockScreen = null;
          /// <summary>
          /// Set by a press on either opacity bar. Cleared by mouse-up on the bars or anywhere on
          /// the window, so dragging off a bar still ends the drag.
@@ -31,7 +31,7 @@ namespace BuildingWindows8DPLockScreen
          public Settings(LockScreen LS)
          {
              InitializeComponent();
-             lss = LS;
+             lockScreen = LS;
          }
 
          private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -39,7 +39,7 @@ namespace BuildingWindows8DPLockScreen
              // The font list is filled first, so the saved font can be selected in it.
              InstalledFontCollection installedFontCollection = new InstalledFontCollection();
 
-             // Изучите массив свойств Families.
+             // Examine the Families property array.
              for (int i = 0; i < installedFontCollection.Families.Length; ++i)
              {
                  comboBox2.Items.Add(installedFontCollection.Families[i].Name);
@@ -120,7 +120,7 @@ namespace BuildingWindows8DPLockScreen
 
                  }
              }
-             catch (Exception ex)
+             catch
              {
              }
          }
@@ -130,8 +130,7 @@ namespace BuildingWindows8DPLockScreen
              // Strips the trailing "\LockScreen.dll" (15 characters) from the assembly path, e.g.
              // C:\x\LockScreen.dll becomes C:\x. This relies on the assembly having exactly that
              // file name.
-             string path = this.GetType().Assembly.Location.Remove(this.GetType().Assembly.Location.Length - "\\LockScreen.dll".Length, "\\LockScreen.dll".Length);
-             return path;
+             return this.GetType().Assembly.Location.Remove(this.GetType().Assembly.Location.Length - "\\LockScreen.dll".Length, "\\LockScreen.dll".Length);
          }
       
          private void rectangle3_MouseDown(object sender, MouseButtonEventArgs e)
@@ -167,8 +166,8 @@ namespace BuildingWindows8DPLockScreen
                      v = rectangle3.Width * 0.01;
                  }
 
-                lss.TimeLabel2.Opacity = v;
-                lss.DateLabel2.Opacity = v;
+                lockScreen.TimeLabel2.Opacity = v;
+                lockScreen.DateLabel2.Opacity = v;
              }
          }
 
@@ -179,15 +178,15 @@ namespace BuildingWindows8DPLockScreen
 
          private void comboBox2_SelectionChanged(object sender, SelectionChangedEventArgs e)
          {
-             lss.TimeLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
-             lss.DateLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
+             lockScreen.TimeLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
+             lockScreen.DateLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
          }
 
          private void label8_MouseWheel(object sender, MouseWheelEventArgs e)
          {
              // Size 1 is the floor: at that size a wheel-down returns before any change, so the
              // date size never reaches 0.
-             if (lss.DateLabel2.FontSize - 1 == 0 && e.Delta <= 0)
+             if (lockScreen.DateLabel2.FontSize - 1 == 0 && e.Delta <= 0)
              {
                  return;
              }
@@ -196,29 +195,29 @@ namespace BuildingWindows8DPLockScreen
              // size by one point, whatever the size of the delta.
              if (e.Delta <= 0)
              {
-                 lss.DateLabel2.FontSize = lss.DateLabel2.FontSize - 1;
+                 lockScreen.DateLabel2.FontSize = lockScreen.DateLabel2.FontSize - 1;
              }
              else if (e.Delta >= 0)
              {
-                 lss.DateLabel2.FontSize = lss.DateLabel2.FontSize + 1;
+                 lockScreen.DateLabel2.FontSize = lockScreen.DateLabel2.FontSize + 1;
              }
          }
 
          private void label9_MouseWheel(object sender, MouseWheelEventArgs e)
          {
              // Same size-1 floor as the date handler, applied to the time label.
-             if (lss.TimeLabel2.FontSize - 1 == 0 && e.Delta <= 0)
+             if (lockScreen.TimeLabel2.FontSize - 1 == 0 && e.Delta <= 0)
              {
                  return;
              }
 
              if (e.Delta <= 0)
              {
-                 lss.TimeLabel2.FontSize = lss.TimeLabel2.FontSize - 1;
+                 lockScreen.TimeLabel2.FontSize = lockScreen.TimeLabel2.FontSize - 1;
              }
              else if (e.Delta >= 0)
              {
-                 lss.TimeLabel2.FontSize = lss.TimeLabel2.FontSize + 1;
+                 lockScreen.TimeLabel2.FontSize = lockScreen.TimeLabel2.FontSize + 1;
              }
          }
 
@@ -226,18 +225,18 @@ namespace BuildingWindows8DPLockScreen
          {
              if (comboBox1.SelectedIndex == 0)
              {
-                 lss.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Left; 
-                 lss.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Left;
+                 lockScreen.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Left; 
+                 lockScreen.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Left;
              }
              else if (comboBox1.SelectedIndex == 1)
              {
-                 lss.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
-                 lss.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
+                 lockScreen.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
+                 lockScreen.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
              }
              else if (comboBox1.SelectedIndex == 2)
              {
-                 lss.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
-                 lss.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
+                 lockScreen.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
+                 lockScreen.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
              }
          }
 
@@ -262,8 +261,8 @@ namespace BuildingWindows8DPLockScreen
              // Text typed partway through, such as "#FF1", throws here. It is caught so the labels
              // keep the last colour that parsed.
              SolidColorBrush scb = new SolidColorBrush((Color)ColorConverter.ConvertFromString(textBox1.Text));
-             lss.TimeLabel2.Foreground = scb;
-             lss.DateLabel2.Foreground = scb;
+             lockScreen.TimeLabel2.Foreground = scb;
+             lockScreen.DateLabel2.Foreground = scb;
              }
              catch { }
 
@@ -275,7 +274,7 @@ namespace BuildingWindows8DPLockScreen
              this.Close();
              // Reloading from the file replaces any live edits that were not saved with the stored
              // values.
-             lss.LoadSettings();
+             lockScreen.LoadSettings();
          }
 
          private void button1_Click(object sender, RoutedEventArgs e)
@@ -302,11 +301,11 @@ namespace BuildingWindows8DPLockScreen
                  {
                      // Width 0 hides the icon but keeps it in the panel; 24 matches the width set
                      // in the XAML.
-                     lss.Icon1.Width = 0;
+                     lockScreen.Icon1.Width = 0;
                  }
                  else
                  {
-                     lss.Icon1.Width = 24;
+                     lockScreen.Icon1.Width = 24;
                  }
              }
              catch { }
@@ -319,11 +318,11 @@ namespace BuildingWindows8DPLockScreen
              {
                  if (checkBox2.IsChecked == false)
                  {
-                     lss.Icon2.Width = 0;
+                     lockScreen.Icon2.Width = 0;
                  }
                  else
                  {
-                     lss.Icon2.Width = 24;
+                     lockScreen.Icon2.Width = 24;
                  }
              }
              catch { }
@@ -372,29 +371,29 @@ namespace BuildingWindows8DPLockScreen
              
              // The font is read from the date label only, since this dialog always sets both
              // labels together.
-             hs.Add("Font", lss.DateLabel2.FontFamily.ToString());
+             hs.Add("Font", lockScreen.DateLabel2.FontFamily.ToString());
              
-             if (lss.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Left)
+             if (lockScreen.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Left)
              {
                  hs.Add("FontAligment", "left");
              }
-             else if (lss.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Center)
+             else if (lockScreen.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Center)
              {
                  hs.Add("FontAligment", "center");
              }
-             else if (lss.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Right)
+             else if (lockScreen.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Right)
              {
                  hs.Add("FontAligment", "right");
              }
 
-             hs.Add("TimeSize", lss.TimeLabel2.FontSize.ToString());
+             hs.Add("TimeSize", lockScreen.TimeLabel2.FontSize.ToString());
 
-             hs.Add("DateSize", lss.DateLabel2.FontSize.ToString());
+             hs.Add("DateSize", lockScreen.DateLabel2.FontSize.ToString());
 
-             hs.Add("FontOpacity", lss.TimeLabel2.Opacity.ToString());
+             hs.Add("FontOpacity", lockScreen.TimeLabel2.Opacity.ToString());
 
              // SolidColorBrush.ToString yields #AARRGGBB, which ColorConverter parses on load.
-             hs.Add("FontColor", lss.DateLabel2.Foreground.ToString());
+             hs.Add("FontColor", lockScreen.DateLabel2.Foreground.ToString());
 
              foreach (string tmpKey in hs.Keys)
              {
@@ -423,13 +422,13 @@ namespace BuildingWindows8DPLockScreen
          {
              if (checkBox3.IsChecked == true)
              {
-                 // The lock screen timer reads LD every 500 ms, so the date style changes at the
-                 // next tick.
-                 lss.LD = true;
+                 // The lock screen timer reads LongDate every 500 ms, so the date style changes at
+                 // the next tick.
+                 lockScreen.LongDate = true;
              }
              else
              {
-                 lss.LD = false;
+                 lockScreen.LongDate = false;
              }
 
          }
