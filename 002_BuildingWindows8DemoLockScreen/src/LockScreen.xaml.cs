@@ -35,12 +35,12 @@ namespace BuildingWindows8DemoLockScreen
                 // The widths of all screens are added and the largest height is kept, so two
                 // 1920x1080 screens side by side give 3840x1080. This covers the screens only when
                 // they sit in a single row.
-                WW = WW + (Convert.ToDouble(r1.Width));
+                WW = WW + r1.Width;
 
 
-                if (WH <= Convert.ToDouble(r1.Height))
+                if (WH <= r1.Height)
                 {
-                    WH = Convert.ToDouble(r1.Height);
+                    WH = r1.Height;
                 }
             }
 
@@ -60,7 +60,7 @@ namespace BuildingWindows8DemoLockScreen
 
 
             System.Windows.Forms.Timer BatteryTimer = new System.Windows.Forms.Timer();
-            BatteryTimer.Interval = (1000);
+            BatteryTimer.Interval = 1000;
             BatteryTimer.Tick += new EventHandler(BatteryTimer_Tick);
             BatteryTimer.Start();
 
@@ -75,8 +75,8 @@ namespace BuildingWindows8DemoLockScreen
         void BatteryTimer_Tick(object sender, System.EventArgs e)
         {
 
-            string direction = "";
-            string charge_source = "0%.png";
+            string chargeStatus = "";
+            string chargeImage = "0%.png";
 
 
 
@@ -92,11 +92,11 @@ namespace BuildingWindows8DemoLockScreen
                 case System.Windows.Forms.PowerLineStatus.Online:
                     // The "c" prefix selects the charging image variant, for example "c42%.png"
                     // instead of "42%.png".
-                    direction = "c";
+                    chargeStatus = "c";
                     break;
 
                 case System.Windows.Forms.PowerLineStatus.Offline:
-                    direction = "";
+                    chargeStatus = "";
                     break;
                 case System.Windows.Forms.PowerLineStatus.Unknown:
                 default:
@@ -106,21 +106,21 @@ namespace BuildingWindows8DemoLockScreen
 
             // Bands of 14 points choose the icon, so 50 selects "42%.png". The 84 band runs to 99
             // so that only a full charge shows "100%.png".
-            if (percent >= 0 && percent <= 13) { charge_source = "0%.png"; }
-            else if (percent >= 14 && percent <= 27) { charge_source = "14%.png"; }
-            else if (percent >= 28 && percent <= 41) { charge_source = "28%.png"; }
-            else if (percent >= 42 && percent <= 55) { charge_source = "42%.png"; }
-            else if (percent >= 56 && percent <= 69) { charge_source = "56%.png"; }
-            else if (percent >= 70 && percent <= 83) { charge_source = "70%.png"; }
-            else if (percent >= 84 && percent <= 99) { charge_source = "84%.png"; }
-            else if (percent >= 100) { charge_source = "100%.png"; }
+            if (percent >= 0 && percent <= 13) { chargeImage = "0%.png"; }
+            else if (percent >= 14 && percent <= 27) { chargeImage = "14%.png"; }
+            else if (percent >= 28 && percent <= 41) { chargeImage = "28%.png"; }
+            else if (percent >= 42 && percent <= 55) { chargeImage = "42%.png"; }
+            else if (percent >= 56 && percent <= 69) { chargeImage = "56%.png"; }
+            else if (percent >= 70 && percent <= 83) { chargeImage = "70%.png"; }
+            else if (percent >= 84 && percent <= 99) { chargeImage = "84%.png"; }
+            else if (percent >= 100) { chargeImage = "100%.png"; }
 
 
 
             
 
             Icon2.ToolTip = percent.ToString()+"%";
-            Icon2.Source = new BitmapImage(new Uri(LockScreenPath() + "\\Battery\\" + direction + charge_source));
+            Icon2.Source = new BitmapImage(new Uri(LockScreenPath() + "\\Battery\\" + chargeStatus + chargeImage));
         }
 
         private void LoadSettings()
@@ -221,9 +221,7 @@ namespace BuildingWindows8DemoLockScreen
 
         private string LockScreenPath()
         {
-            string PATH = this.GetType().Assembly.Location.Remove(this.GetType().Assembly.Location.Length - "\\LockScreen.dll".Length, "\\LockScreen.dll".Length);
-
-            return (PATH);
+            return this.GetType().Assembly.Location.Remove(this.GetType().Assembly.Location.Length - "\\LockScreen.dll".Length, "\\LockScreen.dll".Length);
         }
 
         private void time_Tick(object sender, EventArgs e)

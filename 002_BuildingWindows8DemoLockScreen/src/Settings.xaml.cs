@@ -16,13 +16,13 @@ namespace BuildingWindows8DemoLockScreen
     /// </summary>
     public partial class Settings : Window
     {
-        LockScreen lss = null;
+        LockScreen lockScreen = null;
 
         public Settings(LockScreen LS)
         {
             InitializeComponent();
 
-            lss = LS;
+            lockScreen = LS;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -116,9 +116,7 @@ namespace BuildingWindows8DemoLockScreen
             // Strips the trailing "\LockScreen.dll" from the assembly path, so the result is the
             // folder holding the DLL only if the assembly file has that exact name; otherwise the
             // wrong characters are cut off.
-            string PATH = this.GetType().Assembly.Location.Remove(this.GetType().Assembly.Location.Length - "\\LockScreen.dll".Length, "\\LockScreen.dll".Length);
-
-            return (PATH);
+            return this.GetType().Assembly.Location.Remove(this.GetType().Assembly.Location.Length - "\\LockScreen.dll".Length, "\\LockScreen.dll".Length);
         }
 
         bool isMouseDown = false;
@@ -151,20 +149,20 @@ namespace BuildingWindows8DemoLockScreen
 
                 // Opacity is the bar width divided by 100, so a width of 45 gives 0.45; a full
                 // 100-wide bar maps to 1.
-                double oppc = 1;
+                double opacity = 1;
                 if (rectangle3.Width == 100)
                 {
-                    oppc = 1;
+                    opacity = 1;
                 }
                 else
                 {
-                    oppc = rectangle3.Width * 0.01;
+                    opacity = rectangle3.Width * 0.01;
                 }
 
 
-                lss.TimeLabel2.Opacity = oppc;
-                lss.DateLabel2.Opacity = oppc;
-                lss.WeekDayLabel2.Opacity = oppc;
+                lockScreen.TimeLabel2.Opacity = opacity;
+                lockScreen.DateLabel2.Opacity = opacity;
+                lockScreen.WeekDayLabel2.Opacity = opacity;
 
             }
 
@@ -180,9 +178,9 @@ namespace BuildingWindows8DemoLockScreen
         {
             // Assigning SelectedItem from LoadSettings also fires this handler, so the saved font
             // is reapplied to the lock screen labels.
-            lss.TimeLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
-            lss.DateLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
-            lss.WeekDayLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
+            lockScreen.TimeLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
+            lockScreen.DateLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
+            lockScreen.WeekDayLabel2.FontFamily = new System.Windows.Media.FontFamily(comboBox2.SelectedItem.ToString());
         }
 
         private void label7_MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
@@ -192,51 +190,51 @@ namespace BuildingWindows8DemoLockScreen
 
             // Stops shrinking at size 1, so a wheel-down there does nothing; at any size the
             // wheel-down branch is taken first, so a zero delta shrinks the text.
-            if (lss.WeekDayLabel2.FontSize - 1 == 0 && e.Delta <= 0)
+            if (lockScreen.WeekDayLabel2.FontSize - 1 == 0 && e.Delta <= 0)
             {
                 
             }
             else if (e.Delta <= 0)
             {
-                lss.WeekDayLabel2.FontSize = lss.WeekDayLabel2.FontSize - 1;
+                lockScreen.WeekDayLabel2.FontSize = lockScreen.WeekDayLabel2.FontSize - 1;
             }
             else  if (e.Delta >= 0)
             {
-                lss.WeekDayLabel2.FontSize = lss.WeekDayLabel2.FontSize + 1;
+                lockScreen.WeekDayLabel2.FontSize = lockScreen.WeekDayLabel2.FontSize + 1;
             }
         }
 
         private void label8_MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
 
-            if (lss.DateLabel2.FontSize - 1 == 0 && e.Delta <= 0)
+            if (lockScreen.DateLabel2.FontSize - 1 == 0 && e.Delta <= 0)
             {
                 
             }
             else if (e.Delta <= 0)
             {
-                lss.DateLabel2.FontSize = lss.DateLabel2.FontSize - 1;
+                lockScreen.DateLabel2.FontSize = lockScreen.DateLabel2.FontSize - 1;
             }
             else if (e.Delta >= 0)
             {
-                lss.DateLabel2.FontSize = lss.DateLabel2.FontSize + 1;
+                lockScreen.DateLabel2.FontSize = lockScreen.DateLabel2.FontSize + 1;
             }
         }
 
         private void label9_MouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
 
-            if (lss.TimeLabel2.FontSize - 1 == 0 && e.Delta <= 0)
+            if (lockScreen.TimeLabel2.FontSize - 1 == 0 && e.Delta <= 0)
             {
                 
             }
             else if (e.Delta <= 0)
             {
-                lss.TimeLabel2.FontSize = lss.TimeLabel2.FontSize - 1;
+                lockScreen.TimeLabel2.FontSize = lockScreen.TimeLabel2.FontSize - 1;
             }
             else if (e.Delta >= 0)
             {
-                lss.TimeLabel2.FontSize = lss.TimeLabel2.FontSize + 1;
+                lockScreen.TimeLabel2.FontSize = lockScreen.TimeLabel2.FontSize + 1;
             }
 
             
@@ -246,21 +244,21 @@ namespace BuildingWindows8DemoLockScreen
         {
             if (comboBox1.SelectedIndex == 0)
             {
-                lss.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Left;
-                lss.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Left;
-                lss.WeekDayLabel2.HorizontalContentAlignment = HorizontalAlignment.Left;
+                lockScreen.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Left;
+                lockScreen.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Left;
+                lockScreen.WeekDayLabel2.HorizontalContentAlignment = HorizontalAlignment.Left;
             }
             else if (comboBox1.SelectedIndex == 1)
             {
-                lss.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
-                lss.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
-                lss.WeekDayLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
+                lockScreen.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
+                lockScreen.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
+                lockScreen.WeekDayLabel2.HorizontalContentAlignment = HorizontalAlignment.Center;
             }
             else if (comboBox1.SelectedIndex == 2)
             {
-                lss.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
-                lss.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
-                lss.WeekDayLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
+                lockScreen.TimeLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
+                lockScreen.DateLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
+                lockScreen.WeekDayLabel2.HorizontalContentAlignment = HorizontalAlignment.Right;
             }
 
             
@@ -286,9 +284,9 @@ namespace BuildingWindows8DemoLockScreen
                 // ConvertFromString throws on partial input such as "#FF0", so the catch keeps the
                 // previous colour while the user is still typing.
                 SolidColorBrush solid = new SolidColorBrush((Color)ColorConverter.ConvertFromString(textBox1.Text));
-                lss.TimeLabel2.Foreground = solid;
-                lss.DateLabel2.Foreground = solid;
-                lss.WeekDayLabel2.Foreground = solid;
+                lockScreen.TimeLabel2.Foreground = solid;
+                lockScreen.DateLabel2.Foreground = solid;
+                lockScreen.WeekDayLabel2.Foreground = solid;
             }
             catch
             {
@@ -322,11 +320,11 @@ namespace BuildingWindows8DemoLockScreen
                 {
                     // Width 0 hides the icon while keeping it in the horizontal stack; 24 matches
                     // the size given in LockScreen.xaml.
-                    lss.Icon1.Width = 0;
+                    lockScreen.Icon1.Width = 0;
                 }
                 else
                 {
-                    lss.Icon1.Width = 24;
+                    lockScreen.Icon1.Width = 24;
                 }
             }
             catch
@@ -341,11 +339,11 @@ namespace BuildingWindows8DemoLockScreen
             {
                 if (checkBox2.IsChecked == false)
                 {
-                    lss.Icon2.Width = 0;
+                    lockScreen.Icon2.Width = 0;
                 }
                 else
                 {
-                    lss.Icon2.Width = 24;
+                    lockScreen.Icon2.Width = 24;
                 }
             }
             catch
@@ -387,47 +385,47 @@ namespace BuildingWindows8DemoLockScreen
 
             // The font, colour, alignment and opacity are each read from a single label, since
             // every handler here sets all three labels to the same value.
-            property.Add("Font", lss.DateLabel2.FontFamily.ToString());
+            property.Add("Font", lockScreen.DateLabel2.FontFamily.ToString());
 
 
             // If the alignment is neither Left, Center nor Right, no FontAligment element is
             // written, and the next load then fails at this key.
-            if (lss.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Left)
+            if (lockScreen.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Left)
             {
                 property.Add("FontAligment", "left");
             }
-            else if (lss.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Center)
+            else if (lockScreen.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Center)
             {
                 property.Add("FontAligment", "center");
             }
-            else if (lss.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Right)
+            else if (lockScreen.TimeLabel2.HorizontalContentAlignment == HorizontalAlignment.Right)
             {
                 property.Add("FontAligment", "right");
             }
 
 
-            property.Add("TimeSize", lss.TimeLabel2.FontSize.ToString());
-            property.Add("DateSize", lss.DateLabel2.FontSize.ToString());
-            property.Add("WeekSize", lss.WeekDayLabel2.FontSize.ToString());
+            property.Add("TimeSize", lockScreen.TimeLabel2.FontSize.ToString());
+            property.Add("DateSize", lockScreen.DateLabel2.FontSize.ToString());
+            property.Add("WeekSize", lockScreen.WeekDayLabel2.FontSize.ToString());
 
-            property.Add("FontOpacity", lss.TimeLabel2.Opacity.ToString());
+            property.Add("FontOpacity", lockScreen.TimeLabel2.Opacity.ToString());
             // SolidColorBrush.ToString gives a "#AARRGGBB" string, which ColorConverter can read
             // back when the settings are loaded.
-            property.Add("FontColor", lss.DateLabel2.Foreground.ToString());
+            property.Add("FontColor", lockScreen.DateLabel2.Foreground.ToString());
 
 
 
             foreach (string key in property.Keys)
             {
-                XmlElement script = xmldoc.CreateElement(key);
-                script.InnerText = property[key].ToString();
-                xmldoc.DocumentElement.AppendChild(script);
+                XmlElement element = xmldoc.CreateElement(key);
+                element.InnerText = property[key].ToString();
+                xmldoc.DocumentElement.AppendChild(element);
             }
 
-            string FN = LockScreenPath() + "\\Settings.xml";
+            string path = LockScreenPath() + "\\Settings.xml";
             // This overwrites Settings.xml in the DLL folder; a null encoding makes the writer use
             // UTF-8.
-            XmlTextWriter writer = new XmlTextWriter(FN, null);
+            XmlTextWriter writer = new XmlTextWriter(path, null);
             writer.Formatting = Formatting.Indented;
             xmldoc.Save(writer);
             writer.Close();
