@@ -153,15 +153,9 @@ namespace BuildingWindows8DPLockScreen
                 xmldoc.XmlResolver = null;
 
                 //Load the xml file into the XML document object
-                try
+                using (streamReader)
                 {
                     xmldoc.Load(streamReader);
-                }
-                finally
-                {
-                    // The document holds the whole file now, so the file is released here, also
-                    // when it does not parse or an element below is missing.
-                    streamReader.Dispose();
                 }
                 XmlNodeList nodeList2 = xmldoc.SelectNodes("/Settings");
                 foreach (XmlNode node2 in nodeList2)

@@ -132,15 +132,9 @@ namespace BuildingWindows8DemoLockScreen
                 XDoc.XmlResolver = null;
 
                 
-                try
+                using (SR)
                 {
                     XDoc.Load(SR);
-                }
-                finally
-                {
-                    // The document holds the whole file now, so the file is released here, also
-                    // when it does not parse or an element below is missing.
-                    SR.Dispose();
                 }
   
                 // Only the root Settings element matches, so this loop runs at most once.

@@ -181,15 +181,9 @@ namespace LockScreen
             XmlDocument xd = new XmlDocument();
             // No resolver, so external entities and DTDs in the settings file are not fetched.
             xd.XmlResolver = null;
-            try
+            using (sr)
             {
                 xd.Load(sr);
-            }
-            finally
-            {
-                // The document holds the whole file now, so the file is released here, also
-                // when it does not parse or an element below is missing.
-                sr.Dispose();
             }
             XmlNodeList nl = xd.SelectNodes("/Settings");
             foreach (XmlNode n1 in nl)

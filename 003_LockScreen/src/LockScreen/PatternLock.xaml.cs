@@ -90,15 +90,9 @@ namespace LockScreen
             StreamReader sr = new StreamReader(System.Windows.Forms.Application.StartupPath + "\\MetroClock\\Settings.xml");
             XmlDocument xd = new XmlDocument();
             xd.XmlResolver = null;
-            try
+            using (sr)
             {
                 xd.Load(sr);
-            }
-            finally
-            {
-                // The document holds the whole file now, so the file is released here, also
-                // when it does not parse or an element below is missing.
-                sr.Dispose();
             }
             XmlNodeList nl = xd.SelectNodes("/Settings");
             // When there are several Settings nodes, the last one's Pattern wins.

@@ -81,15 +81,9 @@ namespace LockScreen
 
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
-            try
+            using (objS)
             {
                 doc.Load(objS);
-            }
-            finally
-            {
-                // The document holds the whole file now, so the file is released here, also
-                // when it does not parse or an element below is missing.
-                objS.Dispose();
             }
             // The file holds a single Settings root. Each setting is read as a child element of
             // that root, and a missing child fails on the InnerText access.

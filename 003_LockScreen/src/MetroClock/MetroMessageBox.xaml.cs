@@ -103,15 +103,9 @@ namespace MetroClock
             XmlDocument doc = new XmlDocument();
             // Stops the document from resolving external DTDs or entities.
             doc.XmlResolver = null;
-            try
+            using (sr)
             {
                 doc.Load(sr);
-            }
-            finally
-            {
-                // The document holds the whole file now, so the file is released here, also
-                // when it does not parse or an element below is missing.
-                sr.Dispose();
             }
             XmlNodeList nodelist = doc.SelectNodes("/Settings");
             foreach (XmlNode node in nodelist)
